@@ -6,7 +6,7 @@ namespace Tallenix.Libraries.CSharp.LoadBalancing.Tools
     public class LoadBalancer
     {
         private readonly object _locker;
-        private DateTime _lastTime;
+        private TimeSpan _lastTime;
         private int _loadCounter;
         private readonly int _limit;
         private readonly TimeSpan _period;
@@ -14,7 +14,7 @@ namespace Tallenix.Libraries.CSharp.LoadBalancing.Tools
         public LoadBalancer(int limit, TimeSpan period, TimeSpan delay)
         {
             _locker = new object();
-            _lastTime = DateTime.Now;
+            _lastTime = TimeSpan.FromMilliseconds(Environment.TickCount64);
             _loadCounter = 0;
             _limit = limit;
             _period = period;
@@ -32,7 +32,7 @@ namespace Tallenix.Libraries.CSharp.LoadBalancing.Tools
         {
             lock (_locker)
             {
-                var currentTime = DateTime.Now;
+                var currentTime = TimeSpan.FromMilliseconds(Environment.TickCount64);
                 var deadLine = _lastTime + _period;
                 // A call strictly after the window ends opens a new window starting now and counts
                 // itself as the first call, so windows begin at the first call after expiry, not
